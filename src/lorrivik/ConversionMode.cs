@@ -1,0 +1,7 @@
+namespace lorrivik {
+
+    public enum ConversionMode {
+        Demo = 0,
+        Full = 1,
+    }
+}

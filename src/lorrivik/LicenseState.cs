@@ -1,0 +1,7 @@
+namespace lorrivik {
+
+    internal enum LicenseState {
+        Licensed = 1,
+        Unlicensed = 0,
+    }
+}

@@ -1,0 +1,7 @@
+namespace lorrivik {
+
+    internal enum LicenseTerm {
+        Permanent = 0,
+        Limited = 1,
+    }
+}

@@ -1,0 +1,166 @@
+namespace lorrivik {
+    using System;
+    using System.IO;
+    using System.Text;
+
+    public partial class PdfTextExtractor {
+        public PdfTextExtractor() {
+            _userPassword = null;
+            _startPageNumber = 1;
+            _endPageNumber = 0;
+            _optionFlag = false;
+            _removeInterruptingPhrases = false;
+            _outputEncoding = ((string)("UTF-8"));
+            _licenseKey = null;
+            _pageSeparatorType = ConversionMode.Demo;
+        }
+        
+        public string ExtractText(string pdfFilePath) {
+            if ((pdfFilePath == null)) {
+                throw new ConverterException("The PDF file path is null.");
+            }
+            System.IO.FileStream pdfFileStream = new System.IO.FileStream(pdfFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+            string text;
+            try {
+                text = this.ExtractTextFromStream(pdfFileStream);
+            } finally {
+                pdfFileStream.Close();
+            }
+            return text;
+        }
+        
+        public int CountPages(string pdfFilePath) {
+            if ((pdfFilePath == null)) {
+                throw new ConverterException("The PDF file path is null.");
+            }
+            System.IO.FileStream pdfFileStream = new System.IO.FileStream(pdfFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+            int pageCount;
+            try {
+                pageCount = this.CountPagesFromStream(pdfFileStream);
+            } finally {
+                pdfFileStream.Close();
+            }
+            return pageCount;
+        }
+        
+        private unsafe string GetStringFromUnmanagedString(byte* pString, int length) {
+            if ((((pString != null) 
+                        && (length != 0)))) {
+                byte[] rawBytes = new byte[length];
+                System.Runtime.InteropServices.Marshal.Copy(((System.IntPtr)(pString)), rawBytes, 0, length);
+                return System.Text.Encoding.UTF8.GetString(rawBytes);
+            }
+            return System.String.Empty;
+        }
+        
+        private unsafe string GetASCIIStringFromUnmanagedString(byte* pString, int length) {
+            if ((((pString != null) 
+                        && (length != 0)))) {
+                byte[] rawBytes = new byte[length];
+                System.Runtime.InteropServices.Marshal.Copy(((System.IntPtr)(pString)), rawBytes, 0, length);
+                return System.Text.Encoding.ASCII.GetString(rawBytes);
+            }
+            return System.String.Empty;
+        }
+        
+        private unsafe byte* MarshalASCIIStringToUnmanaged(string stringToMarshal) {
+            if (stringToMarshal.Equals(System.String.Empty)) {
+                return ((byte*)(Module1.Malloc(0)));
+            }
+            byte[] strBytes = System.Text.Encoding.ASCII.GetBytes(stringToMarshal);
+            byte* unmanagedString = ((byte*)(Module1.Malloc(((uint)((strBytes.Length + 1))))));
+            System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
+            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
+            unmanagedString[strBytes.Length] = 0;
+            return unmanagedString;
+        }
+        
+        private unsafe byte* MarshalStringToUnmanaged(string stringToMarshal) {
+            if (stringToMarshal.Equals(System.String.Empty)) {
+                return ((byte*)(Module1.Malloc(0)));
+            }
+            byte[] strBytes = System.Text.Encoding.UTF8.GetBytes(stringToMarshal);
+            byte* unmanagedString = ((byte*)(Module1.Malloc(((uint)(strBytes.Length)))));
+            System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
+            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
+            return unmanagedString;
+        }
+        
+        private string BuildDemoText(string text, bool asHtml) {
+            System.Text.StringBuilder builder = new System.Text.StringBuilder();
+            builder.AppendLine("**************************************************************************************************************");
+            builder.AppendLine("* You are currently running a DEMO version of the PDF to Text Converter for .NET. With the DEMO version only *");
+            builder.AppendLine("* the first 5 pages of the PDF document are converted to text.                                               *");
+            builder.AppendLine("* For a full featured 30-day evaluation version please use the license key obtained after product download   *");
+            if (asHtml) {
+                builder.AppendFormat("* or request by email a new license from support at <a href=\"{0}\">{0}</a>.", (object)ProductInfo.WebsiteUrl);
+            }
+            else {
+                builder.AppendFormat("* or request by email a new license from support at {0}.", (object)ProductInfo.WebsiteUrl);
+            }
+            builder.AppendLine("");
+            builder.AppendLine("**************************************************************************************************************");
+            builder.AppendLine("");
+            builder.AppendLine("");
+            builder.Append(text);
+            builder.AppendLine("");
+            if (asHtml) {
+                builder.AppendFormat("{0} - <a href=\"{1}\">{1}</a>", (object)ProductInfo.ProductName, (object)ProductInfo.WebsiteUrl);
+            } else {
+                builder.AppendFormat("{0} - {1}", (object)ProductInfo.ProductName, (object)ProductInfo.WebsiteUrl);
+            }
+            builder.AppendLine("");
+            return builder.ToString();
+        }
+        
+        public ConversionMode PageSeparatorType {
+            get {
+                return _pageSeparatorType;
+            }
+            set {
+                _pageSeparatorType = value;
+            }
+        }
+        
+        public bool RemoveInterruptingPhrases {get {
+            return _removeInterruptingPhrases;
+            }
+    set {
+            _removeInterruptingPhrases = value;
+            }
+}
+        
+        public string OutputEncoding {
+            get {
+                return _outputEncoding;
+            }
+            set {
+                _outputEncoding = value;
+            }
+        }
+        
+        public int StartPageNumber {
+            get {
+                return _startPageNumber;
+            }
+            set {
+                _startPageNumber = value;
+            }
+        }
+        
+        public static char PageSeparator {
+            get {
+                return _pageSeparator;
+            }
+        }
+        private string _userPassword;
+        private int _startPageNumber;
+        private int _endPageNumber;
+        private bool _optionFlag = false;
+        private bool _removeInterruptingPhrases = false;
+        private static char _pageSeparator = System.Convert.ToChar(12);  // 12
+        private ConversionMode _pageSeparatorType;
+        private string _outputEncoding = "UTF-8";
+        private string _licenseKey = null;
+    }
+}
