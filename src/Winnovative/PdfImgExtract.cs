@@ -7,6 +7,8 @@ namespace Winnovative
 	using System.Drawing.Imaging;
 
 	using lorrivik;
+	using UglyToad.PdfPig;
+	using UglyToad.PdfPig.Content;
 
 	/// <summary>
 	/// The main component that allows you to analyze a PDF document and extract the images from the PDF document.
@@ -105,6 +107,61 @@ namespace Winnovative
 			}
 
 			return iPdfPageCount;
+		}
+
+		/// <summary>
+		/// Extract the images of the pages StartPageNumber to EndPageNumber from a PDF document
+		/// </summary>
+		/// <param name="pdfStream">the stream that contains PDF document</param>
+		/// <param name="extractToFolder">Set this parameter to True to also save every image to a file in ExtractPath</param>
+		public void ExtractImages(Stream pdfStream, bool extractToFolder) {
+			bool demo = !IsLicensed();
+
+			using(PdfDocument document = OpenPdfDocument(pdfStream))
+			{
+				int lastPage = (_endPageNumber == 0 || _endPageNumber > document.NumberOfPages) ? document.NumberOfPages : _endPageNumber;
+
+				for(int pageNumber = _startPageNumber; pageNumber <= lastPage; pageNumber++)
+				{
+					int imageNumber = 0;
+					foreach(IPdfImage pdfImage in document.GetPage(pageNumber).GetImages())
+					{
+						byte[] imageBytes;
+						if(!pdfImage.TryGetPng(out imageBytes))
+							imageBytes = pdfImage.RawMemory.ToArray();  // a JPEG (DCT) image is its own file
+
+						Bitmap bitmap = new Bitmap(new MemoryStream(imageBytes));
+						if(demo)
+						{
+							// draw on a 32-bit copy, so that grey and indexed images take the text too
+							Bitmap decoded = bitmap;
+							bitmap = new Bitmap(decoded);
+							decoded.Dispose();
+							DrawText(bitmap, string.Format("{0} - {1}", ProductInfo.ProductName, ProductInfo.WebsiteUrl));
+						}
+
+						imageNumber++;
+						if(extractToFolder)
+							bitmap.Save(Path.Combine(_extractPath, _extractPrefix + pageNumber + "_" + imageNumber + GetFileExtension(_extractImageFormat)), _extractImageFormat);
+
+						ImageExtractedEventArgs args = new ImageExtractedEventArgs();
+						args.ExtractedBitmap = bitmap;
+						args.PageNumber = pageNumber;
+						raise_ImageExtractedEvent(args);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Allows to obtain a page count for a given PDF document.
+		/// </summary>
+		/// <param name="pdfStream">the stream that contains PDF document</param>
+		public int GetPageCount(Stream pdfStream) {
+			using(PdfDocument document = OpenPdfDocument(pdfStream))
+			{
+				return document.NumberOfPages;
+			}
 		}
 		#endregion
 
@@ -212,6 +269,42 @@ namespace Winnovative
 		#endregion
 
 		#region Private Methods   
+
+		/// <summary>
+		/// Tells whether the license key, or else the license file beside the assembly, gives a valid license
+		/// </summary>
+		private bool IsLicensed() {
+			LicenseManager licenseManager = new LicenseManager();
+			try
+			{
+				License license = _licenseKey != null ? new License(licenseManager.LoadLicenseFromKey(_licenseKey)) : licenseManager.LoadLicense(ProductInfo.ProductCode);
+				return license.State == LicenseState.Licensed;
+			}
+			catch(LicenseException ex)
+			{
+				throw new PdfImgExtractException(ex.Message);
+			}
+		}
+
+		private PdfDocument OpenPdfDocument(Stream pdfStream) {
+			try
+			{
+				return PdfDocument.Open(pdfStream, new ParsingOptions { Password = _password });
+			}
+			catch(Exception ex)
+			{
+				throw new PdfImgExtractException("Could not open the PDF document. " + ex.Message);
+			}
+		}
+
+		private static string GetFileExtension(ImageFormat format) {
+			foreach(ImageCodecInfo codec in ImageCodecInfo.GetImageEncoders())
+			{
+				if(codec.FormatID == format.Guid)
+					return codec.FilenameExtension.Split(';')[0].TrimStart('*').ToLower();
+			}
+			return "." + format.ToString().ToLower();
+		}
 		
 		private unsafe string GetStringFromUnmanagedString(byte *pString, int length) {
 			if(pString == null || length == 0)

@@ -36,6 +36,14 @@ namespace lorrivik
 			return LoadLicenseFromFile(licFilePath);
 		}
 
+		// The file holds a license key; no file gives an Unlicensed license
+		public License LoadLicenseFromFile(string licFilePath) {
+			if(!File.Exists(licFilePath))
+				return new License(null);
+
+			return new License(LoadLicenseFromKey(File.ReadAllText(licFilePath).Trim()));
+		}
+
 		// GetLicenseFromLicenseFile
 		public License LoadLicense(string productAssemblyName) {
 			return LoadLicenseFromDirectory(productAssemblyName, null);

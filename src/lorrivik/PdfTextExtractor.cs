@@ -2,6 +2,8 @@ namespace lorrivik {
     using System;
     using System.IO;
     using System.Text;
+    using UglyToad.PdfPig;
+    using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
     public partial class PdfTextExtractor {
         public PdfTextExtractor() {
@@ -41,6 +43,51 @@ namespace lorrivik {
                 pdfFileStream.Close();
             }
             return pageCount;
+        }
+        
+        public string ExtractTextFromStream(Stream pdfStream) {
+            Encoding encoding;
+            try {
+                encoding = Encoding.GetEncoding(_outputEncoding);
+            } catch (ArgumentException ex) {
+                throw new ConverterException(string.Format("The output encoding '{0}' is not supported. {1}", _outputEncoding, ex.Message));
+            }
+            License license;
+            try {
+                license = new LicenseManager().LoadLicense(ProductInfo.ProductCode);
+            } catch (LicenseException ex) {
+                throw new ConverterException(ex.Message);
+            }
+            _pageSeparatorType = license.State == LicenseState.Licensed ? ConversionMode.Full : ConversionMode.Demo;
+            StringBuilder text = new StringBuilder();
+            using (PdfDocument document = this.OpenPdfDocument(pdfStream)) {
+                int lastPage = (_endPageNumber == 0 || _endPageNumber > document.NumberOfPages) ? document.NumberOfPages : _endPageNumber;
+                if (_pageSeparatorType == ConversionMode.Demo && lastPage > 5) {
+                    lastPage = 5;
+                }
+                for (int pageNumber = _startPageNumber; pageNumber <= lastPage; pageNumber++) {
+                    text.Append(ContentOrderTextExtractor.GetText(document.GetPage(pageNumber)));
+                    if (!_removeInterruptingPhrases) {
+                        text.Append(_pageSeparator);
+                    }
+                }
+            }
+            string encodedText = encoding.GetString(encoding.GetBytes(text.ToString()));
+            return _pageSeparatorType == ConversionMode.Demo ? BuildDemoText(encodedText, _optionFlag) : encodedText;
+        }
+        
+        public int CountPagesFromStream(Stream pdfStream) {
+            using (PdfDocument document = this.OpenPdfDocument(pdfStream)) {
+                return document.NumberOfPages;
+            }
+        }
+        
+        private PdfDocument OpenPdfDocument(Stream pdfStream) {
+            try {
+                return PdfDocument.Open(pdfStream, new ParsingOptions { Password = _userPassword });
+            } catch (Exception ex) {
+                throw new ConverterException("Could not open the PDF document. " + ex.Message);
+            }
         }
         
         private unsafe string GetStringFromUnmanagedString(byte* pString, int length) {

@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace lorrivik
+{
+	// Member Visibility.Internal
+	// The one member of the native module that the marshalling helpers call.
+	internal unsafe class Module1
+	{
+		public static void* Malloc(uint size) {
+			return Marshal.AllocHGlobal((int) size).ToPointer();
+		}
+	}
+}
