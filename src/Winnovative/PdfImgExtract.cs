@@ -116,6 +116,7 @@ namespace Winnovative
 		/// <param name="extractToFolder">Set this parameter to True to also save every image to a file in ExtractPath</param>
 		public void ExtractImages(Stream pdfStream, bool extractToFolder) {
 			bool demo = !IsLicensed();
+			string extension = GetFileExtension(_extractImageFormat);
 
 			using(PdfDocument document = OpenPdfDocument(pdfStream))
 			{
@@ -142,7 +143,7 @@ namespace Winnovative
 
 						imageNumber++;
 						if(extractToFolder)
-							bitmap.Save(Path.Combine(_extractPath, _extractPrefix + pageNumber + "_" + imageNumber + GetFileExtension(_extractImageFormat)), _extractImageFormat);
+							bitmap.Save(Path.Combine(_extractPath, _extractPrefix + pageNumber + "_" + imageNumber + extension), _extractImageFormat);
 
 						ImageExtractedEventArgs args = new ImageExtractedEventArgs();
 						args.ExtractedBitmap = bitmap;
