@@ -340,12 +340,12 @@ namespace Winnovative
 		/// <returns>A pointer to allocated string</returns>
 		private unsafe byte *MarshalASCIIStringToUnmanaged(string stringToMarshal) {
 			if(stringToMarshal.Equals(string.Empty))
-				return (byte *) Module1.Malloc( (uint) 0);
+				return (byte *) UnmanagedMemory.Malloc( (uint) 0);
 
 			byte[] strBytes =  System.Text.Encoding.ASCII.GetBytes(stringToMarshal);
 
 			unsafe {
-				byte *unmanagedString = (byte *) Module1.Malloc( (uint) strBytes.Length + 1);
+				byte *unmanagedString = (byte *) UnmanagedMemory.Malloc( (uint) strBytes.Length + 1);
 	
 				IntPtr hostString = (IntPtr) unmanagedString;
 
@@ -365,12 +365,12 @@ namespace Winnovative
 		/// <returns>A pointer to allocated string</returns>
 		private unsafe byte *MarshalStringToUnmanaged(string stringToMarshal) {
 			if(stringToMarshal.Equals(string.Empty))
-				return (byte *) Module1.Malloc( (uint) 0);
+				return (byte *) UnmanagedMemory.Malloc( (uint) 0);
 
 			byte[] strBytes =  System.Text.Encoding.UTF8.GetBytes(stringToMarshal);
 
 			unsafe {
-				byte *unmanagedString = (byte *) Module1.Malloc( (uint) strBytes.Length );
+				byte *unmanagedString = (byte *) UnmanagedMemory.Malloc( (uint) strBytes.Length );
 	
 				IntPtr hostString = (IntPtr) unmanagedString;
 

@@ -112,10 +112,10 @@ namespace lorrivik {
         
         private unsafe byte* MarshalASCIIStringToUnmanaged(string stringToMarshal) {
             if (stringToMarshal.Equals(System.String.Empty)) {
-                return ((byte*)(Module1.Malloc(0)));
+                return ((byte*)(UnmanagedMemory.Malloc(0)));
             }
             byte[] strBytes = System.Text.Encoding.ASCII.GetBytes(stringToMarshal);
-            byte* unmanagedString = ((byte*)(Module1.Malloc(((uint)((strBytes.Length + 1))))));
+            byte* unmanagedString = ((byte*)(UnmanagedMemory.Malloc(((uint)((strBytes.Length + 1))))));
             System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
             System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
             unmanagedString[strBytes.Length] = 0;
@@ -124,10 +124,10 @@ namespace lorrivik {
         
         private unsafe byte* MarshalStringToUnmanaged(string stringToMarshal) {
             if (stringToMarshal.Equals(System.String.Empty)) {
-                return ((byte*)(Module1.Malloc(0)));
+                return ((byte*)(UnmanagedMemory.Malloc(0)));
             }
             byte[] strBytes = System.Text.Encoding.UTF8.GetBytes(stringToMarshal);
-            byte* unmanagedString = ((byte*)(Module1.Malloc(((uint)(strBytes.Length)))));
+            byte* unmanagedString = ((byte*)(UnmanagedMemory.Malloc(((uint)(strBytes.Length)))));
             System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
             System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
             return unmanagedString;

@@ -4,7 +4,7 @@ namespace lorrivik
 {
 	// Member Visibility.Internal
 	// The one member of the native module that the marshalling helpers call.
-	internal unsafe class Module1
+	internal unsafe class UnmanagedMemory
 	{
 		public static void* Malloc(uint size) {
 			return Marshal.AllocHGlobal((int) size).ToPointer();
