@@ -10,11 +10,11 @@ namespace lorrivik {
             _userPassword = null;
             _startPageNumber = 1;
             _endPageNumber = 0;
-            _optionFlag = false;
+            _htmlOutput = false;
             _removeInterruptingPhrases = false;
             _outputEncoding = ((string)("UTF-8"));
             _licenseKey = null;
-            _pageSeparatorType = ConversionMode.Demo;
+            _conversionMode = ConversionMode.Demo;
         }
         
         public string ExtractText(string pdfFilePath) {
@@ -58,11 +58,11 @@ namespace lorrivik {
             } catch (LicenseException ex) {
                 throw new ConverterException(ex.Message);
             }
-            _pageSeparatorType = license.State == LicenseState.Licensed ? ConversionMode.Full : ConversionMode.Demo;
+            _conversionMode = license.State == LicenseState.Licensed ? ConversionMode.Full : ConversionMode.Demo;
             StringBuilder text = new StringBuilder();
             using (PdfDocument document = this.OpenPdfDocument(pdfStream)) {
                 int lastPage = (_endPageNumber == 0 || _endPageNumber > document.NumberOfPages) ? document.NumberOfPages : _endPageNumber;
-                if (_pageSeparatorType == ConversionMode.Demo && lastPage > 5) {
+                if (_conversionMode == ConversionMode.Demo && lastPage > 5) {
                     lastPage = 5;
                 }
                 for (int pageNumber = _startPageNumber; pageNumber <= lastPage; pageNumber++) {
@@ -73,7 +73,7 @@ namespace lorrivik {
                 }
             }
             string encodedText = encoding.GetString(encoding.GetBytes(text.ToString()));
-            return _pageSeparatorType == ConversionMode.Demo ? BuildDemoText(encodedText, _optionFlag) : encodedText;
+            return _conversionMode == ConversionMode.Demo ? BuildDemoText(encodedText, _htmlOutput) : encodedText;
         }
         
         public int CountPagesFromStream(Stream pdfStream) {
@@ -162,10 +162,10 @@ namespace lorrivik {
         
         public ConversionMode PageSeparatorType {
             get {
-                return _pageSeparatorType;
+                return _conversionMode;
             }
             set {
-                _pageSeparatorType = value;
+                _conversionMode = value;
             }
         }
         
@@ -203,10 +203,10 @@ namespace lorrivik {
         private string _userPassword;
         private int _startPageNumber;
         private int _endPageNumber;
-        private bool _optionFlag = false;
+        private bool _htmlOutput = false;
         private bool _removeInterruptingPhrases = false;
         private static char _pageSeparator = System.Convert.ToChar(12);  // 12
-        private ConversionMode _pageSeparatorType;
+        private ConversionMode _conversionMode;
         private string _outputEncoding = "UTF-8";
         private string _licenseKey = null;
     }
