@@ -12,13 +12,13 @@ namespace lorrivik {
             _endPageNumber = 0;
             _htmlOutput = false;
             _removeInterruptingPhrases = false;
-            _outputEncoding = ((string)("UTF-8"));
+            _outputEncoding = "UTF-8";
             _licenseKey = null;
             _conversionMode = ConversionMode.Demo;
         }
         
         public string ExtractText(string pdfFilePath) {
-            if ((pdfFilePath == null)) {
+            if (pdfFilePath == null) {
                 throw new ConverterException("The PDF file path is null.");
             }
             System.IO.FileStream pdfFileStream = new System.IO.FileStream(pdfFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
@@ -32,7 +32,7 @@ namespace lorrivik {
         }
         
         public int CountPages(string pdfFilePath) {
-            if ((pdfFilePath == null)) {
+            if (pdfFilePath == null) {
                 throw new ConverterException("The PDF file path is null.");
             }
             System.IO.FileStream pdfFileStream = new System.IO.FileStream(pdfFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
@@ -91,20 +91,18 @@ namespace lorrivik {
         }
         
         private unsafe string GetStringFromUnmanagedString(byte* pString, int length) {
-            if ((((pString != null) 
-                        && (length != 0)))) {
+            if (pString != null && length != 0) {
                 byte[] rawBytes = new byte[length];
-                System.Runtime.InteropServices.Marshal.Copy(((System.IntPtr)(pString)), rawBytes, 0, length);
+                System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)pString, rawBytes, 0, length);
                 return System.Text.Encoding.UTF8.GetString(rawBytes);
             }
             return System.String.Empty;
         }
         
         private unsafe string GetASCIIStringFromUnmanagedString(byte* pString, int length) {
-            if ((((pString != null) 
-                        && (length != 0)))) {
+            if (pString != null && length != 0) {
                 byte[] rawBytes = new byte[length];
-                System.Runtime.InteropServices.Marshal.Copy(((System.IntPtr)(pString)), rawBytes, 0, length);
+                System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)pString, rawBytes, 0, length);
                 return System.Text.Encoding.ASCII.GetString(rawBytes);
             }
             return System.String.Empty;
@@ -112,24 +110,22 @@ namespace lorrivik {
         
         private unsafe byte* MarshalASCIIStringToUnmanaged(string stringToMarshal) {
             if (stringToMarshal.Equals(System.String.Empty)) {
-                return ((byte*)(UnmanagedMemory.Malloc(0)));
+                return (byte*)UnmanagedMemory.Malloc(0);
             }
             byte[] strBytes = System.Text.Encoding.ASCII.GetBytes(stringToMarshal);
-            byte* unmanagedString = ((byte*)(UnmanagedMemory.Malloc(((uint)((strBytes.Length + 1))))));
-            System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
-            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
+            byte* unmanagedString = (byte*)UnmanagedMemory.Malloc((uint)(strBytes.Length + 1));
+            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, (System.IntPtr)unmanagedString, strBytes.Length);
             unmanagedString[strBytes.Length] = 0;
             return unmanagedString;
         }
         
         private unsafe byte* MarshalStringToUnmanaged(string stringToMarshal) {
             if (stringToMarshal.Equals(System.String.Empty)) {
-                return ((byte*)(UnmanagedMemory.Malloc(0)));
+                return (byte*)UnmanagedMemory.Malloc(0);
             }
             byte[] strBytes = System.Text.Encoding.UTF8.GetBytes(stringToMarshal);
-            byte* unmanagedString = ((byte*)(UnmanagedMemory.Malloc(((uint)(strBytes.Length)))));
-            System.IntPtr hostString = ((System.IntPtr)(unmanagedString));
-            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, hostString, strBytes.Length);
+            byte* unmanagedString = (byte*)UnmanagedMemory.Malloc((uint)strBytes.Length);
+            System.Runtime.InteropServices.Marshal.Copy(strBytes, 0, (System.IntPtr)unmanagedString, strBytes.Length);
             return unmanagedString;
         }
         
@@ -140,10 +136,10 @@ namespace lorrivik {
             builder.AppendLine("* the first 5 pages of the PDF document are converted to text.                                               *");
             builder.AppendLine("* For a full featured 30-day evaluation version please use the license key obtained after product download   *");
             if (asHtml) {
-                builder.AppendFormat("* or request by email a new license from support at <a href=\"{0}\">{0}</a>.", (object)ProductInfo.WebsiteUrl);
+                builder.AppendFormat("* or request by email a new license from support at <a href=\"{0}\">{0}</a>.", ProductInfo.WebsiteUrl);
             }
             else {
-                builder.AppendFormat("* or request by email a new license from support at {0}.", (object)ProductInfo.WebsiteUrl);
+                builder.AppendFormat("* or request by email a new license from support at {0}.", ProductInfo.WebsiteUrl);
             }
             builder.AppendLine("");
             builder.AppendLine("**************************************************************************************************************");
@@ -152,9 +148,9 @@ namespace lorrivik {
             builder.Append(text);
             builder.AppendLine("");
             if (asHtml) {
-                builder.AppendFormat("{0} - <a href=\"{1}\">{1}</a>", (object)ProductInfo.ProductName, (object)ProductInfo.WebsiteUrl);
+                builder.AppendFormat("{0} - <a href=\"{1}\">{1}</a>", ProductInfo.ProductName, ProductInfo.WebsiteUrl);
             } else {
-                builder.AppendFormat("{0} - {1}", (object)ProductInfo.ProductName, (object)ProductInfo.WebsiteUrl);
+                builder.AppendFormat("{0} - {1}", ProductInfo.ProductName, ProductInfo.WebsiteUrl);
             }
             builder.AppendLine("");
             return builder.ToString();
@@ -169,13 +165,14 @@ namespace lorrivik {
             }
         }
         
-        public bool RemoveInterruptingPhrases {get {
-            return _removeInterruptingPhrases;
+        public bool RemoveInterruptingPhrases {
+            get {
+                return _removeInterruptingPhrases;
             }
-    set {
-            _removeInterruptingPhrases = value;
+            set {
+                _removeInterruptingPhrases = value;
             }
-}
+        }
         
         public string OutputEncoding {
             get {
@@ -205,7 +202,7 @@ namespace lorrivik {
         private int _endPageNumber;
         private bool _htmlOutput = false;
         private bool _removeInterruptingPhrases = false;
-        private static char _pageSeparator = System.Convert.ToChar(12);  // 12
+        private static char _pageSeparator = '\f';
         private ConversionMode _conversionMode;
         private string _outputEncoding = "UTF-8";
         private string _licenseKey = null;
