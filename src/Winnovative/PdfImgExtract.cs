@@ -99,7 +99,7 @@ namespace Winnovative
 
 			try 
 			{
-	                        iPdfPageCount = GetPageCount(pdfFileStream);
+				iPdfPageCount = GetPageCount(pdfFileStream);
 			}
 			finally
 			{
@@ -340,20 +340,18 @@ namespace Winnovative
 		/// <returns>A pointer to allocated string</returns>
 		private unsafe byte *MarshalASCIIStringToUnmanaged(string stringToMarshal) {
 			if(stringToMarshal.Equals(string.Empty))
-				return (byte *) UnmanagedMemory.Malloc( (uint) 0);
+				return (byte *) UnmanagedMemory.Malloc(0);
 
 			byte[] strBytes =  System.Text.Encoding.ASCII.GetBytes(stringToMarshal);
 
 			unsafe {
 				byte *unmanagedString = (byte *) UnmanagedMemory.Malloc( (uint) strBytes.Length + 1);
 	
-				IntPtr hostString = (IntPtr) unmanagedString;
-
-				System.Runtime.InteropServices.Marshal.Copy( strBytes, 0, hostString, strBytes.Length);
+				System.Runtime.InteropServices.Marshal.Copy( strBytes, 0, (IntPtr) unmanagedString, strBytes.Length);
 
 				unmanagedString [strBytes.Length] = 0;
 
-    				return unmanagedString;
+				return unmanagedString;
 			}
 		}
 
@@ -365,24 +363,22 @@ namespace Winnovative
 		/// <returns>A pointer to allocated string</returns>
 		private unsafe byte *MarshalStringToUnmanaged(string stringToMarshal) {
 			if(stringToMarshal.Equals(string.Empty))
-				return (byte *) UnmanagedMemory.Malloc( (uint) 0);
+				return (byte *) UnmanagedMemory.Malloc(0);
 
 			byte[] strBytes =  System.Text.Encoding.UTF8.GetBytes(stringToMarshal);
 
 			unsafe {
 				byte *unmanagedString = (byte *) UnmanagedMemory.Malloc( (uint) strBytes.Length );
 	
-				IntPtr hostString = (IntPtr) unmanagedString;
+				System.Runtime.InteropServices.Marshal.Copy( strBytes, 0, (IntPtr) unmanagedString, strBytes.Length);
 
-				System.Runtime.InteropServices.Marshal.Copy( strBytes, 0, hostString, strBytes.Length);
-
-    				return unmanagedString;
+				return unmanagedString;
 			}
 		}
 
 		#endregion
 
-		#region Additinal Data Added
+		#region Drawing
 		/// <summary>
 		/// Draws text over image.
 		/// </summary>
@@ -392,13 +388,13 @@ namespace Winnovative
 		{
 			Font font;
 			Brush brush;
-			Graphics graphics1 = Graphics.FromImage(image);
+			Graphics graphics = Graphics.FromImage(image);
 
 			brush = new SolidBrush(Color.Red);
 			font = new Font("Times New Roman", 10);
 
 			PointF point = new PointF(0, 0);
-			graphics1.DrawString(strContent, font, brush, point);
+			graphics.DrawString(strContent, font, brush, point);
 
 			if (brush != null)
 			{
@@ -408,9 +404,9 @@ namespace Winnovative
 			{
 				font.Dispose();
 			}
-			if (graphics1 != null)
+			if (graphics != null)
 			{
-				graphics1.Dispose();
+				graphics.Dispose();
 			}
 		}
 		#endregion
